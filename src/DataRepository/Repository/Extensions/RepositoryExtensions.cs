@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+
+namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
+{
+    public static class RepositoryExtensions
+    {
+        #region Select
+        public static List<TRepo> Select<TRepo>(this DatabaseRepository<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            string sqlQuery = "SELECT * from " + table.Name;
+            var results = source.GetValue(table, sqlQuery);
+            return results;
+        }
+
+        public static List<TRepo> Select<TRepo>(this RepositoryWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            var where = string.Join(" AND ", source.WhereClauses.ToArray());
+            string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
+            var results = source.Repository.GetValue(table, sqlQuery);
+            return results;
+        }
+
+        public static List<TRepo> Select<TRepo>(this RepositoryAndWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            var where = string.Join(" AND ", source.WhereClauses.ToArray());
+            string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
+            var results = source.Repository.GetValue(table, sqlQuery);
+            return results;
+        }
+
+        public static List<TRepo> Select<TRepo>(this RepositoryOrWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            var where = string.Join(" OR ", source.WhereClauses.ToArray());
+            string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
+            var results = source.Repository.GetValue(table, sqlQuery);
+            return results;
+        }
+
+        #endregion
+
+        #region Insert / Update
+
+        public static bool InsertOrUpdate<TRepo>(this IDatabaseRepository<TRepo> source, ITable table,
+                                                 IEnumerable<IEntry> items)
+            where TRepo : IEntry, new()
+        {
+            var success = source.InsertValues(table.Name, items);
+            return success;
+        }
+
+        public static bool InsertOrUpdate<TRepo>(this IDatabaseRepository<TRepo> source, ITable table,
+                                                 IEntry item)
+            where TRepo : IEntry, new()
+        {
+            var items = new List<IEntry>() { item };
+            var success = source.InsertValues(table.Name, items);
+            return success;
+        }
+
+        public static bool Update<TRepo>(this RepositorySet<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            string sqlQuery = "UPDATE " + table.Name + " SET " +
+                              string.Join(", ", source.SetClauses) + " WHERE " +
+                              string.Join(" AND ", source.WhereClauses.ToArray());
+            return source.Repository.ExecuteNonResultQuery(sqlQuery);
+        }
+        #endregion
+
+        #region Delete
+        public static bool Delete<TRepo>(this RepositoryWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            string sqlQuery = "DELETE FROM " + table.Name + " WHERE " + string.Join(" AND ", source.WhereClauses.ToArray());
+            return source.Repository.ExecuteNonResultQuery(sqlQuery);
+        }
+
+        public static bool Delete<TRepo>(this RepositoryAndWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            string sqlQuery = "DELETE FROM " + table.Name + " WHERE " + string.Join(" AND ", source.WhereClauses.ToArray());
+            return source.Repository.ExecuteNonResultQuery(sqlQuery);
+        }
+
+        public static bool Delete<TRepo>(this RepositoryOrWhere<TRepo> source, ITable table)
+            where TRepo : IEntry, new()
+        {
+            string sqlQuery = "DELETE FROM " + table.Name + " WHERE " + string.Join(" OR ", source.WhereClauses.ToArray());
+            return source.Repository.ExecuteNonResultQuery(sqlQuery);
+        }
+        #endregion
+
+        #region Set/Where/And
+        public static RepositorySet<TRepo> Set<TRepo, TArg>(this RepositoryWhere<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositorySet<TRepo>()
+            {
+                Repository = source.Repository,
+                WhereClauses = source.WhereClauses
+            };
+            result.SetClauses.Add($"{propertyName}='{EscapeValue(propertyValue)}'");
+            return result;
+        }
+
+        public static RepositorySet<TRepo> Set<TRepo>(this RepositoryWhere<TRepo> source, string query)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositorySet<TRepo>()
+            {
+                Repository = source.Repository,
+                WhereClauses = source.WhereClauses
+            };
+            result.SetClauses.Add(query);
+            return result;
+        }
+
+        public static RepositoryWhere<TRepo> Where<TRepo, TArg>(this DatabaseRepository<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositoryWhere<TRepo>()
+            {
+                Repository = source
+            };
+            result.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
+            return result;
+        }
+
+        public static RepositoryWhere<TRepo> Where<TRepo, TArg>(this DatabaseRepository<TRepo> source, TArg query)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositoryWhere<TRepo>()
+            {
+                Repository = source
+            };
+            result.WhereClauses.Add(query.ToString());
+            return result;
+        }
+
+        public static RepositoryAndWhere<TRepo> AndWhere<TRepo, TArg>(this RepositoryWhere<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositoryAndWhere<TRepo>()
+            {
+                Repository = source.Repository,
+                WhereClauses = source.WhereClauses
+            };
+            result.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
+            return result;
+        }
+
+        public static RepositoryAndWhere<TRepo> AndWhere<TRepo>(this RepositoryWhere<TRepo> source, string query)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositoryAndWhere<TRepo>()
+            {
+                Repository = source.Repository,
+                WhereClauses = source.WhereClauses
+            };
+            result.WhereClauses.Add(query);
+            return result;
+        }
+
+        public static RepositoryAndWhere<TRepo> AndWhere<TRepo>(this RepositoryAndWhere<TRepo> source, string query)
+            where TRepo : IEntry, new()
+        {
+            source.WhereClauses.Add(query);
+            return source;
+        }
+
+        public static RepositoryAndWhere<TRepo> AndWhere<TRepo, TArg>(this RepositoryAndWhere<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            source.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
+            return source;
+        }
+
+        public static RepositoryOrWhere<TRepo> OrWhere<TRepo, TArg>(this RepositoryWhere<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            var result = new RepositoryOrWhere<TRepo>()
+            {
+                Repository = source.Repository,
+                WhereClauses = source.WhereClauses
+            };
+            result.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
+            return result;
+        }
+
+        public static RepositoryOrWhere<TRepo> OrWhere<TRepo, TArg>(this RepositoryOrWhere<TRepo> source, string propertyName,
+            TArg propertyValue)
+            where TRepo : IEntry, new()
+        {
+            source.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
+            return source;
+        }
+
+        private static string EscapeValue<TArg>(TArg value)
+        {
+            return Convert.ToString(value)?.Replace("'", "''");
+        }
+        #endregion
+    }
+}
