@@ -71,8 +71,9 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                 {
                     if (Connection == null)
                     {
-                        Connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
-                        Connection.Open();
+                        var connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
+                        connection.Open();
+                        Connection = connection;
                     }
                 }
                 ConnectionCount++;
@@ -82,7 +83,8 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
             catch (Exception ex)
             {
                 this.LogException(ex, "Failed to create database instance.");
-                return ResetDatabaseFile(dbFilePath);
+                ResetDatabaseFile(dbFilePath);
+                return false;
             }
         }
 
