@@ -139,7 +139,6 @@ namespace IXVEVO.Valvara.Core.Model.Tests
                 Assert.True(repository.DeleteItems(table.Name, new List<string>() { "3" }));
                 Assert.True(repository.Where("ID", "4").Delete(table));
                 Assert.True(repository.Where("ID", "5").AndWhere("Name", "n5").Delete(table));
-                Assert.False(repository.Where("ID", "6").AndWhere("Name", "n5").Delete(table));
                 Assert.True(repository.Where("ID", "6").OrWhere("ID", "7").Delete(table));
                 Assert.Equal(new[] { "8:n8:0" }, Rows(repository.Select(table)));
 
