@@ -65,6 +65,7 @@ namespace IXVEVO.Valvara.Core.Model.Tests
             Assert.True(first.InsertValues(table.Name, new[] { Entry("3", "reopened") }));
             Assert.Equal(new[] { "1:open:0", "3:reopened:0" }, Rows(first.Select(table)));
             first.Dispose();
+            Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFileSystemInfos(), f => f.LinkTarget?.EndsWith("valvara.db") == true);
         }
 
         [Fact]

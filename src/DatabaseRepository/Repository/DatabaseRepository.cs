@@ -74,6 +74,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                         var connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
                         connection.Open();
                         Connection = connection;
+                        _disposed = false;
                     }
                 }
                 ConnectionCount++;
@@ -277,6 +278,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                 {
                     Connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
                     Connection.Open();
+                    _disposed = false;
                 }
                 ConnectionCount++;
             }
@@ -347,7 +349,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
             queryBuilder.Append("(").Append(columns.ToString()).Append(")");
             queryBuilder.Append(" SELECT * FROM (SELECT ").Append(parameters.ToString()).Append(") as temp");
             sqliteCommand.CommandText = queryBuilder.ToString();
-            sqliteCommand.ExecuteReader();
+            sqliteCommand.ExecuteReader().Dispose();
         }
 
 #endregion
@@ -364,7 +366,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                     using (SQLiteCommand sqliteCommand = new SQLiteCommand(stringQuery))
                     {
                         sqliteCommand.Connection = Connection;
-                        SQLiteDataReader reader = sqliteCommand.ExecuteReader();
+                        using SQLiteDataReader reader = sqliteCommand.ExecuteReader();
                         while (reader.Read())
                         {
                             var newValue = new T();
@@ -392,7 +394,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                     using (SQLiteCommand sqliteCommand = new SQLiteCommand(stringQuery))
                     {
                         sqliteCommand.Connection = Connection;
-                        SQLiteDataReader reader = sqliteCommand.ExecuteReader();
+                        using SQLiteDataReader reader = sqliteCommand.ExecuteReader();
                         while (reader.Read())
                         {
                             var newValue = new T();
