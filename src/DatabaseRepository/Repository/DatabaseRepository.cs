@@ -439,17 +439,17 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                             MakeSQLCommand(queryBuilder, tableName,
                                        command, transaction, properties);
                             transaction.Commit();
+                            returnVal = true;
                         }
                         catch (Exception ex)
                         {
                             transaction.Rollback();
                             this.LogError("Transaction failed " +
                                           ex.Message);
+                            returnVal = false;
                         }
                     }
                 }
-
-                returnVal = true;
             }
 
             return returnVal;
