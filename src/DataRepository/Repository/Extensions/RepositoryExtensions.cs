@@ -103,7 +103,8 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositorySet<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses
+                WhereClauses = source.WhereClauses,
+                SetClauses = (source as RepositorySet<TRepo>)?.SetClauses ?? new List<string>()
             };
             result.SetClauses.Add($"{propertyName}='{EscapeValue(propertyValue)}'");
             return result;
@@ -115,7 +116,8 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositorySet<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses
+                WhereClauses = source.WhereClauses,
+                SetClauses = (source as RepositorySet<TRepo>)?.SetClauses ?? new List<string>()
             };
             result.SetClauses.Add(query);
             return result;
