@@ -70,5 +70,14 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Cache
                 Data = value;
             }
         }
+
+        /// <summary>
+        /// Sets double property to object
+        /// </summary>
+        /// <param name="propertyName">Property Name</param>
+        /// <param name="value">Value</param>
+        public void SetProperty(string propertyName, double value)
+        {
+        }
     }
 }

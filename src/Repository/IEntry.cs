@@ -41,6 +41,13 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
         void SetProperty(string propertyName, byte[] value);
 
         /// <summary>
+        /// Set property
+        /// </summary>
+        /// <param name="propertyName">Property name</param>
+        /// <param name="value">Value</param>
+        void SetProperty(string propertyName, double value);
+
+        /// <summary>
         /// Dictionary of properties
         /// </summary>
         /// <returns>Property list</returns>

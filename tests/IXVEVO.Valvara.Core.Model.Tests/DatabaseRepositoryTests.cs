@@ -106,14 +106,16 @@ namespace IXVEVO.Valvara.Core.Model.Tests
         public void ChangesRows()
         {
             var table = new TestTable("Changed");
+            table.Columns.Add("Share", typeof(double));
             using (var repository = OpenWithTable(table, Entry("1", "red", 1), Entry("2", "green", 2), Entry("3", "red", 3)))
             {
-                Assert.True(repository.Where("Name", "red").Set("Count", 10).Update(table));
+                Assert.True(repository.Where("Name", "red").Set("Count", 10).Set("Share", 0.5).Update(table));
                 Assert.True(repository.Where("ID", "2").Set("Name = 'blue'").Update(table));
                 Assert.False(repository.Where("ID", "9").Set("Name", "none").Update(table));
                 Assert.True(repository.ExecuteNonResultQuery("UPDATE Changed SET Count = Count + 1 WHERE ID = '2'"));
 
                 Assert.Equal(new[] { "1:red:10", "2:blue:3", "3:red:10" }, Rows(repository.Select(table)));
+                Assert.Equal(new[] { 0.5, 0, 0.5 }, repository.Select(table).OrderBy(e => e.ID).Select(e => e.Share));
             }
         }
 

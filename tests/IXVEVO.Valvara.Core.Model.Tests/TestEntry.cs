@@ -14,6 +14,8 @@ namespace IXVEVO.Valvara.Core.Model.Tests
 
         public long Count { get; set; }
 
+        public double Share { get; set; }
+
         public void SetProperty(string propertyName, int value)
         {
         }
@@ -40,6 +42,14 @@ namespace IXVEVO.Valvara.Core.Model.Tests
 
         public void SetProperty(string propertyName, byte[] value)
         {
+        }
+
+        public void SetProperty(string propertyName, double value)
+        {
+            if (propertyName == "Share")
+            {
+                Share = value;
+            }
         }
 
         public Dictionary<string, object> GetProperties()

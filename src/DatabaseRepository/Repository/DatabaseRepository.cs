@@ -316,6 +316,10 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                         byte[] byteValue = columnValue as byte[];
                         newValue.SetProperty(columnName, byteValue);
                     }
+                    else if (columnType == typeof(double))
+                    {
+                        newValue.SetProperty(columnName, reader.GetDouble(i));
+                    }
                 }
             }
         }
