@@ -98,6 +98,8 @@ namespace IXVEVO.Valvara.Core.Model.Tests
                 Assert.Equal(new[] { "1:red:1", "3:red:3" }, Rows(repository.Where("Name", "red").Select(table)));
                 Assert.Equal(new[] { "3:red:3" }, Rows(repository.Where("Name", "red").AndWhere("Count", 3).Select(table)));
                 Assert.Equal(new[] { "2:green:2", "3:red:3" }, Rows(repository.Where("Name", "green").OrWhere("ID", "3").Select(table)));
+                Assert.Equal(new[] { "1:red:1", "2:green:2" }, Rows(repository.Where("Name", "red").AndWhere("Count", 1).OrWhere("ID", "2").Select(table)));
+                Assert.Equal(new[] { "3:red:3" }, Rows(repository.Where("Name", "green").OrWhere("ID", "3").AndWhere("Count", 3).Select(table)));
                 Assert.Equal(new[] { "2:green:2" }, Rows(repository.Where("Count = 2").Select(table)));
             }
         }
@@ -109,7 +111,7 @@ namespace IXVEVO.Valvara.Core.Model.Tests
             table.Columns.Add("Share", typeof(double));
             using (var repository = OpenWithTable(table, Entry("1", "red", 1), Entry("2", "green", 2), Entry("3", "red", 3)))
             {
-                Assert.True(repository.Where("Name", "red").Set("Count", 10).Set("Share", 0.5).Update(table));
+                Assert.True(repository.Where("ID", "1").OrWhere("ID", "3").Set("Count", 10).Set("Share", 0.5).Update(table));
                 Assert.True(repository.Where("ID", "2").Set("Name = 'blue'").Update(table));
                 Assert.False(repository.Where("ID", "9").Set("Name", "none").Update(table));
                 Assert.True(repository.ExecuteNonResultQuery("UPDATE Changed SET Count = Count + 1 WHERE ID = '2'"));

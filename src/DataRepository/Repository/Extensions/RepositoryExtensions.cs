@@ -103,7 +103,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositorySet<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses,
+                WhereClauses = source is RepositoryOrWhere<TRepo> ? GroupedClauses(source, " OR ") : source.WhereClauses,
                 SetClauses = (source as RepositorySet<TRepo>)?.SetClauses ?? new List<string>()
             };
             result.SetClauses.Add($"{propertyName}='{EscapeValue(propertyValue)}'");
@@ -116,7 +116,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositorySet<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses,
+                WhereClauses = source is RepositoryOrWhere<TRepo> ? GroupedClauses(source, " OR ") : source.WhereClauses,
                 SetClauses = (source as RepositorySet<TRepo>)?.SetClauses ?? new List<string>()
             };
             result.SetClauses.Add(query);
@@ -153,7 +153,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositoryAndWhere<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses
+                WhereClauses = source is RepositoryOrWhere<TRepo> ? GroupedClauses(source, " OR ") : source.WhereClauses
             };
             result.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
             return result;
@@ -165,7 +165,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositoryAndWhere<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses
+                WhereClauses = source is RepositoryOrWhere<TRepo> ? GroupedClauses(source, " OR ") : source.WhereClauses
             };
             result.WhereClauses.Add(query);
             return result;
@@ -193,7 +193,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             var result = new RepositoryOrWhere<TRepo>()
             {
                 Repository = source.Repository,
-                WhereClauses = source.WhereClauses
+                WhereClauses = GroupedClauses(source, " AND ")
             };
             result.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
             return result;
@@ -205,6 +205,12 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
         {
             source.WhereClauses.Add($"{propertyName} = '{EscapeValue(propertyValue)}'");
             return source;
+        }
+
+        private static List<string> GroupedClauses<TRepo>(RepositoryWhere<TRepo> source, string separator)
+            where TRepo : IEntry, new()
+        {
+            return new List<string>() { "(" + string.Join(separator, source.WhereClauses) + ")" };
         }
 
         private static string EscapeValue<TArg>(TArg value)
