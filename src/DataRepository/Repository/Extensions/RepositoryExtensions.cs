@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
 {
@@ -215,7 +216,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
 
         private static string EscapeValue<TArg>(TArg value)
         {
-            return Convert.ToString(value)?.Replace("'", "''");
+            return Convert.ToString(value, CultureInfo.InvariantCulture)?.Replace("'", "''");
         }
         #endregion
     }
