@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -111,7 +112,10 @@ namespace IXVEVO.Valvara.Core.Model.Tests
             table.Columns.Add("Share", typeof(double));
             using (var repository = OpenWithTable(table, Entry("1", "red", 1), Entry("2", "green", 2), Entry("3", "red", 3)))
             {
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 Assert.True(repository.Where("ID", "1").OrWhere("ID", "3").Set("Count", 10).Set("Share", 0.5).Update(table));
+                CultureInfo.CurrentCulture = culture;
                 Assert.True(repository.Where("ID", "2").Set("Name = 'blue'").Update(table));
                 Assert.False(repository.Where("ID", "9").Set("Name", "none").Update(table));
                 Assert.True(repository.ExecuteNonResultQuery("UPDATE Changed SET Count = Count + 1 WHERE ID = '2'"));
@@ -150,7 +154,8 @@ namespace IXVEVO.Valvara.Core.Model.Tests
                 Assert.True(repository.TruncateTable(table));
                 Assert.Empty(repository.Select(table));
 
-                repository.DropTable(table.Name);
+                Assert.False(repository.TruncateTable(table));
+                Assert.True(repository.DropTable(table.Name));
                 Assert.Equal(0L, repository.ExecuteScaler("SELECT COUNT(*) FROM sqlite_master WHERE name = 'Removed'"));
                 Assert.Empty(repository.Select(table));
             }

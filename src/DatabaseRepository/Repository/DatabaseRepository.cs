@@ -669,8 +669,8 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                     queryBuilder.Append(tableName);
 
                     command.CommandText = queryBuilder.ToString();
-                    var resultNumber = command.ExecuteNonQuery();
-                    return resultNumber > 0;
+                    command.ExecuteNonQuery();
+                    return true;
 
                 }
             }
