@@ -204,7 +204,7 @@ namespace IXVEVO.Valvara.Core.Model.Tests
                     Assert.Throws<InvalidOperationException>(() => repository.CreateTableString(table));
                     Assert.False(repository.CreateTables(new List<ITable>() { table }));
                     Assert.False(repository.InsertValues(table.Name, null));
-                    Assert.False(repository.InsertValue("Missing", new TestEntry() { ID = "1" }.GetProperties()));
+                    Assert.False(repository.InsertValue("Missing", Entry("1", "lost").GetProperties()));
                 }
             }
             finally
