@@ -39,9 +39,9 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Cache
         /// <summary>
         /// Sets long property to object
         /// </summary>
-        /// <param name="propertyNaem">Property Name</param>
+        /// <param name="propertyName">Property Name</param>
         /// <param name="value">Value</param>
-        public void SetProperty(string propertyNaem, long value)
+        public void SetProperty(string propertyName, long value)
         {
         }
 

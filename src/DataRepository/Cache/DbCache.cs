@@ -20,15 +20,15 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Cache
         /// Adds one data set to the cache
         /// </summary>
         /// <param name="id">ID of the cache item</param>
-        /// <param name="objecToCache">Object to be cached</param>
+        /// <param name="objectToCache">Object to be cached</param>
         /// <returns></returns>
-        public bool AddItemToCache(string id, object objecToCache)
+        public bool AddItemToCache(string id, object objectToCache)
         {
             byte[] cachedObject;
             using (var memoryStream = new MemoryStream())
             {
                 IFormatter binaryFormatter = new BinaryFormatter();
-                binaryFormatter.Serialize(memoryStream, objecToCache);
+                binaryFormatter.Serialize(memoryStream, objectToCache);
                 cachedObject = memoryStream.ToArray();
             }
             var item = new CacheItem()

@@ -160,7 +160,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.LiteDB
         /// </summary>
         /// <typeparam name="T">object type</typeparam>
         /// <param name="collection">Collection Name</param>
-        /// <param name="doc">object to delete</param>
+        /// <param name="entity">object to delete</param>
         /// <returns>bool result of operation</returns>
         bool DeleteItem<T>(string collection, T entity);
 

@@ -414,12 +414,12 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.LiteDB
         /// <param name="collectionName">Collection Name</param>
         /// <param name="entity">object to delete</param>
         /// <returns>bool result of operation</returns>
-        public bool DeleteItem<T>(string collectionName, T doc)
+        public bool DeleteItem<T>(string collectionName, T entity)
         {
             try
             {
                 var liteCollection = _database.GetCollection<T>(collectionName, BsonAutoId.Guid);
-                var liteObj = BsonMapper.Global.ToDocument(doc);
+                var liteObj = BsonMapper.Global.ToDocument(entity);
                 return liteCollection.Delete(liteObj["_id"]);
             }
             catch (Exception e)

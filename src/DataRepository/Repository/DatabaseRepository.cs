@@ -37,7 +37,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
 
         #region Init / Database Open
 
-        private bool Init(bool readyOnly, bool testMode)
+        private bool Init(bool readOnly, bool testMode)
         {
             string dbFilePath = string.Empty;
 
