@@ -19,7 +19,6 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.LiteDB
         /// <param name="dbName">Database name</param>
         public LiteDbRespository(string dbName)
         {
-            var dbPath = string.Empty;
             var localAppDataDbPath = OCCCommonStore.LocalAppDataPath;
 
             if (!Directory.Exists(localAppDataDbPath))
@@ -27,7 +26,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.LiteDB
                 Directory.CreateDirectory(localAppDataDbPath);
             }
 
-            dbPath = Path.Combine(localAppDataDbPath, dbName);
+            var dbPath = Path.Combine(localAppDataDbPath, dbName);
 
             var cryptUtil = new CryptUtil();
             var liteDbBuilder = new LiteDbBuilder().WithFileName(dbPath).

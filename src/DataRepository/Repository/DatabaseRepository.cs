@@ -313,8 +313,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository
                     }
                     else if (columnType == typeof(byte[]))
                     {
-                        byte[] byteValue = columnValue as byte[];
-                        newValue.SetProperty(columnName, byteValue);
+                        newValue.SetProperty(columnName, columnValue as byte[]);
                     }
                     else if (columnType == typeof(double))
                     {

@@ -11,8 +11,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             where TRepo : IEntry, new()
         {
             string sqlQuery = "SELECT * from " + table.Name;
-            var results = source.GetValue(table, sqlQuery);
-            return results;
+            return source.GetValue(table, sqlQuery);
         }
 
         public static List<TRepo> Select<TRepo>(this RepositoryWhere<TRepo> source, ITable table)
@@ -20,8 +19,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
         {
             var where = string.Join(" AND ", source.WhereClauses.ToArray());
             string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
-            var results = source.Repository.GetValue(table, sqlQuery);
-            return results;
+            return source.Repository.GetValue(table, sqlQuery);
         }
 
         public static List<TRepo> Select<TRepo>(this RepositoryAndWhere<TRepo> source, ITable table)
@@ -29,8 +27,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
         {
             var where = string.Join(" AND ", source.WhereClauses.ToArray());
             string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
-            var results = source.Repository.GetValue(table, sqlQuery);
-            return results;
+            return source.Repository.GetValue(table, sqlQuery);
         }
 
         public static List<TRepo> Select<TRepo>(this RepositoryOrWhere<TRepo> source, ITable table)
@@ -38,8 +35,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
         {
             var where = string.Join(" OR ", source.WhereClauses.ToArray());
             string sqlQuery = "SELECT * from " + table.Name + " WHERE " + where;
-            var results = source.Repository.GetValue(table, sqlQuery);
-            return results;
+            return source.Repository.GetValue(table, sqlQuery);
         }
 
         #endregion
@@ -50,8 +46,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
                                                  IEnumerable<IEntry> items)
             where TRepo : IEntry, new()
         {
-            var success = source.InsertValues(table.Name, items);
-            return success;
+            return source.InsertValues(table.Name, items);
         }
 
         public static bool InsertOrUpdate<TRepo>(this IDatabaseRepository<TRepo> source, ITable table,
@@ -59,8 +54,7 @@ namespace IXVEVO.Valvara.Core.Model.DataRepository.Repository.Extensions
             where TRepo : IEntry, new()
         {
             var items = new List<IEntry>() { item };
-            var success = source.InsertValues(table.Name, items);
-            return success;
+            return source.InsertValues(table.Name, items);
         }
 
         public static bool Update<TRepo>(this RepositorySet<TRepo> source, ITable table)
